@@ -22,8 +22,8 @@ namespace MINEVAN
 		public static string PromoCode = null;
 		public static string DefaultServer = null;
 		static readonly string DefaultSPEPath = "/dormerel/dispatch.dll";
-		public static string URLPreFix = null;
-		public static string PIVersion=null;
+		public static string URLPreFix = URLPreFixNormal;
+		public static string PIVersion=typeof(FENDALIO).Assembly.GetName().Version.ToString();
 		public static bool HighImpacteMailSupported=false;
 
 		public static DateTime LoadTime;
@@ -131,6 +131,23 @@ namespace MINEVAN
 			URLOpenTimerObj.Start();
 		}
 
+		/// <summary>
+		/// Opens the page in the user's browser; where the runtime's shell cannot open a URL,
+		/// the desktop opener is started instead.
+		/// </summary>
+		/// <param name="URL"></param>
+		public static void OpenPage(string URL)
+		{
+			try
+			{
+				Process.Start(URL);
+			}
+			catch(System.ComponentModel.Win32Exception)
+			{
+				Process.Start("xdg-open", "\"" + URL + "\"");
+			}
+		}
+
 		public void StartImportWithDelay(string ImportFileName)
 		{
 			this.ImportFileName=ImportFileName;
@@ -156,9 +173,9 @@ namespace MINEVAN
 			//Launch the system browser
 			if(URLToOpen!=null)
 			{
-				// Process.Start hands the string to the shell, so it opens in the user's default
+				// OpenPage hands the string to the shell, so it opens in the user's default
 				// browser.
-				Process.Start(URLToOpen);
+				OpenPage(URLToOpen);
 				//Clear the variable until we need it again.
 				URLToOpen=null;
 			}
@@ -371,10 +388,10 @@ namespace MINEVAN
 					// so they follow the add-in's install folder rather than the working
 					// directory.
 					ParmFile=typeof(SendForm).Module.FullyQualifiedName;
-					int x=ParmFile.LastIndexOf('\\');
+					int x=ParmFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					if(x>=0)
 					{
-						// The backslash is kept (x+1), so the file names are appended directly to
+						// The separator is kept (x+1), so the file names are appended directly to
 						// the folder path.
 						ParmFile=ParmFile.Substring(0,x+1)+"MINEVAN.config";
 						TemplateFile = ParmFile.Substring(0, x + 1) + "Template.config";
@@ -391,8 +408,7 @@ namespace MINEVAN
 						Parms=new Hashtable();
 
 					// URLPreFix works both ways: a stored value overrides the static field, while
-					// a missing one is filled from the field, which may still be null at this
-					// point.
+					// a missing one is filled from the field.
 					if (Parms["URLPreFix"] == null)
 						Parms["URLPreFix"] = URLPreFix;
 					else

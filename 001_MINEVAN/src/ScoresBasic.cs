@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using Act.UI;
 using System.Drawing;
-using Zallavio.RapidSpell.TXSupport;
 using MITETO;
-using C1.Win.C1FlexGrid;
 using Act.Shared.Collections;
 using System.Diagnostics;
 using Act.Framework;
@@ -198,19 +196,19 @@ namespace MINEVAN
             }
         private void OnlineReportsBtn_Click(object sender, System.EventArgs e)
             {
-            System.Diagnostics.Process.Start("http://"+(string)FENDALIO.Parms["SPEServer"]+"/SpeBasicV7.aspx?Acc="+(string)FENDALIO.Parms["Account"]+"&Uid="+(string)FENDALIO.Parms["UserID"]+"&Code="+MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"])+"&Action=Reports&Source=Act2005&Ver="+FENDALIO.PIVersion);
+            FENDALIO.OpenPage("http://"+(string)FENDALIO.Parms["SPEServer"]+"/SpeBasicV7.aspx?Acc="+(string)FENDALIO.Parms["Account"]+"&Uid="+(string)FENDALIO.Parms["UserID"]+"&Code="+MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"])+"&Action=Reports&Source=Act2005&Ver="+FENDALIO.PIVersion);
             Close();        
             }
 
         private void ProHelpBtn_Click(object sender, System.EventArgs e)
             {
-            System.Diagnostics.Process.Start("http://"+(string)FENDALIO.Parms["SPEServer"]+"/editor/helpfiles/pluginhelp/LearnDormeRelPro.htm");
+            FENDALIO.OpenPage("http://"+(string)FENDALIO.Parms["SPEServer"]+"/editor/helpfiles/pluginhelp/LearnDormeRelPro.htm");
             Close();        
             }
 
         private void HelpBtn_Click(object sender, System.EventArgs e)
             {
-            System.Diagnostics.Process.Start("http://"+(string)FENDALIO.Parms["SPEServer"]+"/editor/helpfiles/pluginhelp/ActReportHelpV7.htm");
+            FENDALIO.OpenPage("http://"+(string)FENDALIO.Parms["SPEServer"]+"/editor/helpfiles/pluginhelp/ActReportHelpV7.htm");
             Close();        
             }
         private void CancelBtn_Click(object sender, System.EventArgs e)

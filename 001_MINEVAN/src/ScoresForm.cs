@@ -541,13 +541,13 @@ namespace MINEVAN
 
 		private void HelpBtn_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://" + (string)FENDALIO.Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActScoreHelpV7.htm");
+			FENDALIO.OpenPage("http://" + (string)FENDALIO.Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActScoreHelpV7.htm");
 			base.Close();
 		}
 
 		private void HowToBtn_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://" + (string)FENDALIO.Parms["SPEServer"] + "/helpfiles/Lessons/ACTCallListLessonV7.htm");
+			FENDALIO.OpenPage("http://" + (string)FENDALIO.Parms["SPEServer"] + "/helpfiles/Lessons/ACTCallListLessonV7.htm");
 			base.Close();
 		}
 
@@ -558,7 +558,7 @@ namespace MINEVAN
 
 		private void OnlineReportsBtn_Click(object sender, System.EventArgs e) {
 			// The Extra value goes through EncryptPassword before it is added to the URL query.
-			System.Diagnostics.Process.Start(FENDALIO.URLPreFix + (string)FENDALIO.Parms["SPEServer"] + "/SpeBasicV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" + (string)FENDALIO.Parms["UserID"] + "&Code=" + MITETO.MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) + "&Action=Reports&Source=Act2005&Ver=" + ((string)FENDALIO.PIVersion));
+			FENDALIO.OpenPage(FENDALIO.URLPreFix + (string)FENDALIO.Parms["SPEServer"] + "/SpeBasicV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" + (string)FENDALIO.Parms["UserID"] + "&Code=" + MITETO.MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) + "&Action=Reports&Source=Act2005&Ver=" + ((string)FENDALIO.PIVersion));
 			base.Close();
 		}
 
@@ -621,7 +621,7 @@ namespace MINEVAN
 
 		private void HowToSurveysBtn_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://" + (string)FENDALIO.Parms["SPEServer"] + "/helpfiles/Lessons/ACTSurveyLessonV7.htm");
+			FENDALIO.OpenPage("http://" + (string)FENDALIO.Parms["SPEServer"] + "/helpfiles/Lessons/ACTSurveyLessonV7.htm");
 			base.Close();
 		}
 	}

@@ -210,7 +210,7 @@ namespace MINEVAN {
             if (AccountStatus is Hashtable) {
                 Hashtable ResponseParms = (Hashtable)AccountStatus;
 
-                int Sel = 0, SelOv = -1;
+                object Sel = null, SelOv = null;
                 string S = (string)ResponseParms["R1"];
                 if (S != null && S.StartsWith("OK")) {
                     S = (string)ResponseParms["R3"];
@@ -257,11 +257,11 @@ namespace MINEVAN {
                             TemplateItem TI = new TemplateItem(Res[T, 0], bool.Parse(Res[T, 1]), bool.Parse(Res[T, 2]));
                             EmailTemplate.Items.Add(TI);
                             if (TI.Sel) {
-                                Sel = EmailTemplate.Items.Count - 1;
+                                Sel = TI;
                             }
                             FileXML.WriteLine(MITETOHelper.CSVQuote(Res[T, 0]) + "," + Res[T, 1]);
                             if (TI.ToString() == (string)FENDALIO.Parms["HiTemplateName"]) {
-                                SelOv = EmailTemplate.Items.Count - 1;
+                                SelOv = TI;
                             }
 
                         }
@@ -276,7 +276,7 @@ namespace MINEVAN {
                     throw new System.ApplicationException("Retry");
                 }
                 if (EmailTemplate.Items.Count > 0) {
-                    EmailTemplate.SelectedIndex = SelOv >= 0 ? SelOv : Sel;
+                    EmailTemplate.SelectedIndex = Math.Max(0, EmailTemplate.Items.IndexOf(SelOv != null ? SelOv : Sel));
                     this.SalutationSC.Enabled = ((TemplateItem)this.EmailTemplate.SelectedItem).Sal;
                 }
                 if (!FENDALIO.Pro) {
@@ -794,21 +794,21 @@ namespace MINEVAN {
             this.rapidSpellAsYouType1.CheckCompoundWords = false;
             this.rapidSpellAsYouType1.ConsiderationRange = 80;
             this.rapidSpellAsYouType1.DictFilePath = null;
-            this.rapidSpellAsYouType1.GUILanguage = Zallavio.RapidSpell.LanguageType.English;
+            this.rapidSpellAsYouType1.GUILanguage = Zallavio.RapidSpell.LanguageType.ENGLISH;
             this.rapidSpellAsYouType1.IgnoreAllMenuText = "Ignore All";
             this.rapidSpellAsYouType1.IgnoreCapitalizedWords = false;
             this.rapidSpellAsYouType1.IgnoreWordsWithDigits = true;
             this.rapidSpellAsYouType1.IncludeUserDictionaryInSuggestions = true;
-            this.rapidSpellAsYouType1.LanguageParser = Zallavio.RapidSpell.LanguageType.English;
+            this.rapidSpellAsYouType1.LanguageParser = Zallavio.RapidSpell.LanguageType.ENGLISH;
             this.rapidSpellAsYouType1.LookIntoHyphenatedText = true;
             this.rapidSpellAsYouType1.SeparateHyphenWords = false;
             this.rapidSpellAsYouType1.ShowAddMenuOption = true;
             this.rapidSpellAsYouType1.ShowSuggestionsContextMenu = true;
-            this.rapidSpellAsYouType1.SuggestionsMethod = Zallavio.RapidSpell.SuggestionsMethodType.hspell;
+            this.rapidSpellAsYouType1.SuggestionsMethod = Zallavio.RapidSpell.SuggestionsMethodType.HashingSuggestions;
             this.rapidSpellAsYouType1.SuggestSplitWords = true;
             this.rapidSpellAsYouType1.TextComponent = this.SalutationSC;
             this.rapidSpellAsYouType1.UnderlineColor = System.Drawing.Color.Red;
-            this.rapidSpellAsYouType1.UnderlineStyle = Zallavio.RapidSpell.UnderlineStyle.Squiggle;
+            this.rapidSpellAsYouType1.UnderlineStyle = Zallavio.RapidSpell.UnderlineStyle.Wavy;
             this.rapidSpellAsYouType1.UserDictionaryFile = "speudict.txt";
             // 
             // rapidSpellAsYouType2
@@ -818,21 +818,21 @@ namespace MINEVAN {
             this.rapidSpellAsYouType2.CheckCompoundWords = false;
             this.rapidSpellAsYouType2.ConsiderationRange = 80;
             this.rapidSpellAsYouType2.DictFilePath = null;
-            this.rapidSpellAsYouType2.GUILanguage = Zallavio.RapidSpell.LanguageType.English;
+            this.rapidSpellAsYouType2.GUILanguage = Zallavio.RapidSpell.LanguageType.ENGLISH;
             this.rapidSpellAsYouType2.IgnoreAllMenuText = "Ignore All";
             this.rapidSpellAsYouType2.IgnoreCapitalizedWords = false;
             this.rapidSpellAsYouType2.IgnoreWordsWithDigits = true;
             this.rapidSpellAsYouType2.IncludeUserDictionaryInSuggestions = true;
-            this.rapidSpellAsYouType2.LanguageParser = Zallavio.RapidSpell.LanguageType.English;
+            this.rapidSpellAsYouType2.LanguageParser = Zallavio.RapidSpell.LanguageType.ENGLISH;
             this.rapidSpellAsYouType2.LookIntoHyphenatedText = true;
             this.rapidSpellAsYouType2.SeparateHyphenWords = false;
             this.rapidSpellAsYouType2.ShowAddMenuOption = true;
             this.rapidSpellAsYouType2.ShowSuggestionsContextMenu = true;
-            this.rapidSpellAsYouType2.SuggestionsMethod = Zallavio.RapidSpell.SuggestionsMethodType.hspell;
+            this.rapidSpellAsYouType2.SuggestionsMethod = Zallavio.RapidSpell.SuggestionsMethodType.HashingSuggestions;
             this.rapidSpellAsYouType2.SuggestSplitWords = true;
             this.rapidSpellAsYouType2.TextComponent = this.EmailSubject;
             this.rapidSpellAsYouType2.UnderlineColor = System.Drawing.Color.Red;
-            this.rapidSpellAsYouType2.UnderlineStyle = Zallavio.RapidSpell.UnderlineStyle.Squiggle;
+            this.rapidSpellAsYouType2.UnderlineStyle = Zallavio.RapidSpell.UnderlineStyle.Wavy;
             this.rapidSpellAsYouType2.UserDictionaryFile = "speudict.txt";
             // 
             // HighImpacteMailBtn
@@ -1411,7 +1411,7 @@ namespace MINEVAN {
             if (Template.Sal) {
                 SetSalOnServer();
             }
-            System.Diagnostics.Process.Start("http://" + (string)FENDALIO.Parms["SPEServer"]
+            FENDALIO.OpenPage("http://" + (string)FENDALIO.Parms["SPEServer"]
                 + "/SpeEmailTemplateViewerV7.aspx?PageName="
                 + (string)FENDALIO.Parms["Account"] + "&SpeUserID="
                 + (string)FENDALIO.Parms["UserID"] + "&TemplateName=" + Template
@@ -1493,7 +1493,7 @@ namespace MINEVAN {
         }
 
         private void ReportsBtn_Click(object sender, System.EventArgs e) {
-            System.Diagnostics.Process.Start("http://" + (string)FENDALIO.Parms["SPEServer"]
+            FENDALIO.OpenPage("http://" + (string)FENDALIO.Parms["SPEServer"]
                 + "/SpeBasicV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" +
                                                        (string)FENDALIO.Parms["UserID"] +
                                                        "&Code=" + MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) +
@@ -1540,10 +1540,10 @@ namespace MINEVAN {
 
         private void HelpBtn_Click(object sender, System.EventArgs e) {
             if (FENDALIO.Pro) {
-                System.Diagnostics.Process.Start("http://"
+                FENDALIO.OpenPage("http://"
                     + (string)FENDALIO.Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActProHelpV7.htm");
             } else {
-                System.Diagnostics.Process.Start("http://"
+                FENDALIO.OpenPage("http://"
                     + (string)FENDALIO.Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActHelpV7.htm");
             }
         }

@@ -103,10 +103,10 @@ namespace MINEVAN
 			this.Subject = Subject;
 			SubjectLbl.Text = Subject;
 
-			// The tags file sits in the same folder as this module's file; with no backslash in
+			// The tags file sits in the same folder as this module's file; with no separator in
 			// the path there is no folder, so nothing is loaded or saved.
 			TagsFile = typeof(SendResult).Module.FullyQualifiedName;
-			int Loc = TagsFile.LastIndexOf('\\');
+			int Loc = TagsFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			if (Loc >= 0)
 			{
 				TagsFile = TagsFile.Substring(0, (Loc + 1)) + "SYRITROTags.config";
@@ -143,7 +143,7 @@ namespace MINEVAN
 			ArrayList Result = null;
 
 			string TagsFile = typeof(SendResult).Module.FullyQualifiedName;
-			int Loc = TagsFile.LastIndexOf('\\');
+			int Loc = TagsFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			if (Loc >= 0)
 			{
 				TagsFile = TagsFile.Substring(0, (Loc + 1)) + "SYRITROTags.config";
@@ -200,7 +200,7 @@ namespace MINEVAN
 		public static void StringsToFile(System.Collections.ArrayList Strings)
 		{
 			string Filename = typeof(SendResult).Module.FullyQualifiedName;
-			int Loc = Filename.LastIndexOf('\\');
+			int Loc = Filename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			if (Loc >= 0)
 			{
 				Filename = Filename.Substring(0, (Loc + 1)) + "SYRITROTags.config";
@@ -604,7 +604,7 @@ namespace MINEVAN
 		{
 			// Parms must hold "SPEServer" as a host name; the help page opens in the default
 			// browser.
-			System.Diagnostics.Process.Start("http://" + (string)Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActHistoryHelpV7.htm");
+			FENDALIO.OpenPage("http://" + (string)Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActHistoryHelpV7.htm");
 		}
 	}
 }

@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using C1.Win.C1FlexGrid;
 
 namespace MINEVAN
 {
@@ -479,6 +478,7 @@ namespace MINEVAN
 			this.TopMost = true;
 			this.Load += new System.EventHandler(this.TagCopy_Load);
 			this.Move += new System.EventHandler(this.TagCopy_Move);
+			this.Resize += new System.EventHandler(this.TagCopy_Move);
 			this.Closed += new System.EventHandler(this.TagCopy_Closed);
 			this.ResumeLayout(false);
 		}
@@ -534,7 +534,7 @@ namespace MINEVAN
 
 		private void HelpBtn_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://" + (string)Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActCallListHelpV7.htm");
+			FENDALIO.OpenPage("http://" + (string)Parms["SPEServer"] + "/editor/helpfiles/pluginhelp/ActCallListHelpV7.htm");
 		}
 
 		private void TagCopy_Load(object sender, System.EventArgs e)

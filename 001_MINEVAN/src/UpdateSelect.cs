@@ -201,7 +201,7 @@ namespace MINEVAN
 		/// </summary>
 		private void HelpBtn_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://" + (string)FENDALIO.Parms["SPEServer"] +
+			FENDALIO.OpenPage("http://" + (string)FENDALIO.Parms["SPEServer"] +
 				"/editor/helpfiles/pluginhelp/ActResultsHelpV7.htm");
 		}
         #endregion

@@ -35,7 +35,7 @@ namespace Zallavio.RapidSpell
 		private bool warnDuplicates;
 		private bool minimizeBox;
 		private bool topMost;
-		private bool topLevel;
+		private bool topLevel = true;
 		private bool queryTextBoxMultiline;
 		private System.Windows.Forms.Form mdiParent;
 		private System.Drawing.Icon icon;
@@ -60,7 +60,7 @@ namespace Zallavio.RapidSpell
 		private bool alwaysShowDialog;
 		private Point dialogLocation = new Point(-1,-1);
 		private DialogTexts texts = new DialogTexts();
-		private IUserInterfaceFormProvider userInterfaceFormProvider;
+		private IUserInterfaceFormProvider userInterfaceFormProvider = new DefaultUserInterfaceFormProvider();
 		private bool isChecking3rdParty = false;
 		
 		private class DefaultUserInterfaceFormProvider : IUserInterfaceFormProvider
@@ -678,9 +678,8 @@ namespace Zallavio.RapidSpell
 		public void Check()
 		{
 			// The form is created and wired only when none exists or the last one was disposed, so
-			// its handlers are attached once per instance. UserInterfaceFormProvider must be set
-			// before the first call, because it is read here unchecked. textComponents must also
-			// be set, since its Length and entries are read below.
+			// its handlers are attached once per instance. textComponents must be set, since its
+			// Length and entries are read below.
 			if(rs == null || rs.IsDisposed == true)
 			{
 				rs = userInterfaceFormProvider.CreateUserInterfaceForm();
@@ -694,7 +693,7 @@ namespace Zallavio.RapidSpell
 				rs.WordAdded += new RapidSpellGUI.WordAddedEventHandler(RSListenerAdded);
 			}
 			
-			if(suggestionsMethod == SuggestionsMethodType.Hashing)
+			if(suggestionsMethod != SuggestionsMethodType.HashingSuggestions)
 				rs.SetSuggestionsMethod(RapidSpellGUI.PHONETIC_SUGGESTIONS);
             else
 				rs.SetSuggestionsMethod(RapidSpellGUI.HASHING_SUGGESTIONS);

@@ -249,7 +249,7 @@ internal class SPEWhereAmI {
   public static string Where {
     get {
       string L = OnlyOne.GetType().Module.FullyQualifiedName;
-      int I = L.LastIndexOf('\\');
+      int I = L.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
       if (I >= 0) {
         return L.Substring(0,I+1);
       } else {
