@@ -33,6 +33,7 @@ namespace RapidSpellDemo
 			check.Bounds = new Rectangle(10, 260, 90, 26);
 			check.Click += delegate { dialog.Check(); };
 			Controls.AddRange(new Control[] { textBox, textControl, check });
+			ActiveControl = check;
 			adapter = new TXTextControlAdapter(textControl);
 
 			string userDictionary = "demo-userdict.txt";
