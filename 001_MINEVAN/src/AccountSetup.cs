@@ -126,6 +126,7 @@ namespace MINEVAN
 			// OKBtn
 			// 
 			this.OKBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.OKBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
 			this.OKBtn.Location = new System.Drawing.Point(8, 136);
 			this.OKBtn.Name = "OKBtn";
 			this.OKBtn.Size = new System.Drawing.Size(80, 24);
@@ -135,6 +136,7 @@ namespace MINEVAN
 			// CreateBtn
 			// 
 			this.CreateBtn.DialogResult = System.Windows.Forms.DialogResult.Retry;
+			this.CreateBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
 			this.CreateBtn.Location = new System.Drawing.Point(108, 136);
 			this.CreateBtn.Name = "CreateBtn";
 			this.CreateBtn.Size = new System.Drawing.Size(132, 24);
@@ -144,6 +146,7 @@ namespace MINEVAN
 			// CancelBtn
 			// 
 			this.CancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.CancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
 			this.CancelBtn.Location = new System.Drawing.Point(260, 136);
 			this.CancelBtn.Name = "CancelBtn";
 			this.CancelBtn.Size = new System.Drawing.Size(80, 24);

@@ -1,132 +1,29 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace MINEVAN
 {
 	/// <summary>
-	/// The progress window shown while history records are repaired, zapped or merged; the
-	/// pass polls IsStop and closes the window when it ends.
+	/// The progress window shown while history records are repaired, zapped or merged: the tag
+	/// scan's window with its own first line. The pass polls IsStop and closes the window when it
+	/// ends.
 	/// </summary>
-	public class RepairMsg : System.Windows.Forms.Form
+	public class RepairMsg : TagScanMsg
 	{
-		#region Data
-        private System.Windows.Forms.Label MsgLine1;
-        private System.Windows.Forms.Label MsgLine2;
-        private System.Windows.Forms.Label MsgLine3;
-        private System.Windows.Forms.Button StopBtn;
+		/// <summary>
+		/// The first line names the action, e.g. "Zapping History Records".
+		/// </summary>
+		public string TopMsg
+		{
+			get { return Controls["MsgLine1"].Text; }
+			set { Controls["MsgLine1"].Text = value; }
+		}
 
-        /// <summary>
-        /// Only the Stop button sets this; it is read while the pass calls DoEvents.
-        /// </summary>
-        private bool Stopped;
-		private System.ComponentModel.Container components = null;
-        #endregion
-
-        #region Properties
-        public bool IsStop
-        {
-            get { return Stopped; }
-        }
-
-        /// <summary>
-        /// The first line names the action, e.g. "Zapping History Records".
-        /// </summary>
-        public string TopMsg
-        {
-            get { return MsgLine1.Text; }
-            set { MsgLine1.Text = value; }
-        }
-        #endregion
-
-        #region Constructor and Destructor
 		public RepairMsg()
 		{
-			InitializeComponent();
-			Stopped = false;
+			TopMsg = "Repairing History Records";
+			Name = "RepairMsg";
+			Text = "DormeRel Email Call List";
 		}
-		protected override void Dispose( bool disposing )
-		{
-			if( disposing )
-			{
-				if (components != null) 
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose( disposing );
-		}
-        #endregion
-
-		private void InitializeComponent()
-		{
-            this.MsgLine1 = new System.Windows.Forms.Label();
-            this.MsgLine2 = new System.Windows.Forms.Label();
-            this.MsgLine3 = new System.Windows.Forms.Label();
-            this.StopBtn = new System.Windows.Forms.Button();
-            this.SuspendLayout();
-            // 
-            // MsgLine1
-            // 
-            this.MsgLine1.Location = new System.Drawing.Point(33, 12);
-            this.MsgLine1.Name = "MsgLine1";
-            this.MsgLine1.Size = new System.Drawing.Size(220, 16);
-            this.MsgLine1.TabIndex = 0;
-            this.MsgLine1.Text = "Repairing History Records";
-            this.MsgLine1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            // 
-            // MsgLine2
-            // 
-            this.MsgLine2.Location = new System.Drawing.Point(33, 32);
-            this.MsgLine2.Name = "MsgLine2";
-            this.MsgLine2.Size = new System.Drawing.Size(220, 16);
-            this.MsgLine2.TabIndex = 1;
-            this.MsgLine2.Text = "This Action May Take Several Minutes";
-            this.MsgLine2.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            // 
-            // MsgLine3
-            // 
-            this.MsgLine3.Location = new System.Drawing.Point(33, 52);
-            this.MsgLine3.Name = "MsgLine3";
-            this.MsgLine3.Size = new System.Drawing.Size(220, 16);
-            this.MsgLine3.TabIndex = 2;
-            this.MsgLine3.Text = "Please Stand By  ";
-            this.MsgLine3.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            // 
-            // StopBtn
-            // 
-            this.StopBtn.Location = new System.Drawing.Point(107, 80);
-            this.StopBtn.Name = "StopBtn";
-            this.StopBtn.Size = new System.Drawing.Size(72, 24);
-            this.StopBtn.TabIndex = 3;
-            this.StopBtn.Text = "Stop";
-            this.StopBtn.Click += new System.EventHandler(this.StopBtn_Click);
-            // 
-            // RepairMsg
-            // 
-            this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-            this.ClientSize = new System.Drawing.Size(286, 112);
-            this.ControlBox = false;
-            this.Controls.Add(this.StopBtn);
-            this.Controls.Add(this.MsgLine3);
-            this.Controls.Add(this.MsgLine2);
-            this.Controls.Add(this.MsgLine1);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.Name = "RepairMsg";
-            this.ShowInTaskbar = false;
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.Text = "DormeRel Email Call List";
-            this.TopMost = true;
-            this.ResumeLayout(false);
-
-        }
-
-        private void StopBtn_Click(object sender, System.EventArgs e)
-        {
-            Stopped = true;
-        }
-
 	}
 }
