@@ -31,8 +31,6 @@ namespace Enterprise.Tests
 		private const string Summer = "P3W8N5C2R7T1B";
 
 		private static readonly string Dir = Path.GetDirectoryName(typeof(FENDALIO).Assembly.Location);
-		// MITETOHelper is also compiled into SpeServer.exe, so its name is ambiguous here; use the plug-in's copy.
-		private static readonly Type Wire = typeof(FENDALIO).Assembly.GetType("MITETO.MITETOHelper");
 		private readonly string configFile = Path.Combine(Dir, "MINEVAN.config");
 		private readonly string tagsFile = Path.Combine(Dir, "SYRITROTags.config");
 		private readonly string templateFile = Path.Combine(Dir, "Template.config");
@@ -112,7 +110,7 @@ namespace Enterprise.Tests
 
 		private static Hashtable Decode(string parms)
 		{
-			return (Hashtable)Wire.GetMethod("DecodeParms").Invoke(null, new object[] { parms });
+			return MITETO.MITETOHelper.DecodeParms(parms);
 		}
 
 		private Contact Contact(string name)
@@ -238,7 +236,7 @@ namespace Enterprise.Tests
 								csv[i, j] = i == 0 ? head[j] : found[i - 1][j];
 						ans["R21_CSV"] = csv;
 					}
-					byte[] body = Encoding.ASCII.GetBytes((string)Wire.GetMethod("EncodeParms").Invoke(null, new object[] { ans }));
+					byte[] body = Encoding.ASCII.GetBytes(MITETO.MITETOHelper.EncodeParms(ans));
 					c.Response.OutputStream.Write(body, 0, body.Length);
 					c.Response.Close();
 				}

@@ -1,3 +1,5 @@
+extern alias SpeServerExe;
+
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,13 +18,11 @@ namespace Enterprise.Tests
     /// </summary>
     public class SpeServerTests : IDisposable
     {
-        // MITETOHelper is also compiled into SpeServer.exe, so its name is ambiguous here; use the plug-in's copy.
-        static readonly Type Codec = typeof(MINEVAN.FENDALIO).Assembly.GetType("MITETO.MITETOHelper");
 
         readonly string dir = Path.Combine(Path.GetTempPath(), "spe" + Guid.NewGuid().ToString("N"));
         readonly string outbox;
         readonly string url;
-        readonly SpeServer.Server server;
+        readonly SpeServerExe::SpeServer.Server server;
 
         public SpeServerTests()
         {
@@ -36,7 +36,7 @@ namespace Enterprise.Tests
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            server = new SpeServer.Server(port, outbox, Path.Combine(dir, "data"));
+            server = new SpeServerExe::SpeServer.Server(port, outbox, Path.Combine(dir, "data"));
             server.Start();
             url = "http://localhost:" + port;
         }
@@ -52,8 +52,7 @@ namespace Enterprise.Tests
             Hashtable h = new Hashtable { { "S1", command }, { "S2", "demo" }, { "S10", "demo" }, { "S3", "demo123" }, { "S12", "7.0" } };
             for (int i = 0; i < fields.Length; i += 2)
                 h[fields[i]] = fields[i + 1];
-            return (Hashtable)Codec.GetMethod("DoHttpPOST", new[] { typeof(string), typeof(Hashtable) })
-                .Invoke(null, new object[] { url + path, h });
+            return MITETO.MITETOHelper.DoHttpPOST(url + path, h);
         }
 
         Hashtable Call(string command, params object[] fields)

@@ -251,6 +251,7 @@ namespace MINEVAN
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "DormeRel Email for ACT!";
 			this.Activated += new System.EventHandler(this.SendConf_Activated);
+			this.Load += new System.EventHandler(this.SendConf_Activated);
 			this.ResumeLayout(false);
 
 		}
