@@ -42,27 +42,29 @@ namespace Enterprise.Tests
         }
 
         [Theory]
-        [InlineData("Thiss", "This", SuggestionsMethodType.HashingSuggestions)]
-        [InlineData("tset", "test", SuggestionsMethodType.HashingSuggestions)]
-        [InlineData("Recieve", "Receive", SuggestionsMethodType.HashingSuggestions)]
-        [InlineData("teh", "the", SuggestionsMethodType.HashingSuggestions)]
-        [InlineData("myhouse", "my house", SuggestionsMethodType.HashingSuggestions)]
-        [InlineData("Thiss", "This", SuggestionsMethodType.PhoneticSuggestions)]
-        [InlineData("Recieve", "Receive", SuggestionsMethodType.PhoneticSuggestions)]
-        [InlineData("teh", "the", SuggestionsMethodType.PhoneticSuggestions)]
-        public void SuggestsTheRightWordAmongTheFirstThree(string typo, string right, SuggestionsMethodType method)
+        [InlineData(SuggestionsMethodType.HashingSuggestions)]
+        [InlineData(SuggestionsMethodType.PhoneticSuggestions)]
+        public void SuggestsTheRightWordAmongTheFirstThree(SuggestionsMethodType method)
         {
             RapidSpellChecker checker = new RapidSpellChecker();
             checker.SetSuggestionsMethod((int)method);
             checker.SuggestSplitWords = true;
             checker.SetConsiderationRange(20);
-            checker.Check("A " + typo + ".");
-            Assert.Equal(typo, checker.NextBadWord().Word);
+            string[] pairs = { "Thiss:This", "tset:test", "Recieve:Receive", "teh:the", "myhouse:my house",
+                "goverment:government", "neccessary:necessary", "mornin:morning", "recieve:receive",
+                "definately:definitely", "tomorow:tomorrow", "seperate:separate", "occured:occurred",
+                "untill:until", "becuase:because", "thier:their", "freind:friend" };
+            foreach (string pair in pairs)
+            {
+                string typo = pair.Split(':')[0], right = pair.Split(':')[1];
+                checker.Check("A " + typo + ".");
+                Assert.Equal(typo, checker.NextBadWord().Word);
 
-            ArrayList suggestions = checker.FindSuggestions();
-            int place = suggestions.IndexOf(right);
-            Assert.True(place >= 0 && place < 3, typo + ": " + string.Join(",", suggestions.ToArray()));
-            Assert.True(suggestions.Count <= 20);
+                ArrayList suggestions = checker.FindSuggestions();
+                int place = suggestions.IndexOf(right);
+                Assert.True(place >= 0 && place < 3, typo + ": " + string.Join(",", suggestions.ToArray()));
+                Assert.True(suggestions.Count <= 20);
+            }
         }
 
         [Fact]

@@ -55,14 +55,17 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// Checks that the dialog shows the word, with the right word among the first
+		/// Checks that the dialog shows the word, alone in red, with the right word among the first
 		/// suggestions (picked), then clicks the button.
 		/// </summary>
 		private static void Answer(string word, string right, string button)
 		{
 			RapidSpellGUI gui = Gui();
 			Assert.NotNull(gui);
-			Assert.Contains(word, Ui.Find(gui, "contextBox").Text);
+			// The box's text with the word in red (colour 1), and no other red.
+			string rtf = ((RichTextBox)Ui.Find(gui, "contextBox")).Rtf;
+			Assert.Contains("\\cf1 " + word + "\\cf0", rtf.Replace("\\par", "\\cf0"));
+			Assert.Equal(rtf.IndexOf("\\cf1"), rtf.LastIndexOf("\\cf1"));
 			Assert.Equal(word, Ui.Field<BadWord>(gui, "badWord").Word);
 			ListBox list = (ListBox)Ui.Find(gui, "suggestionsList");
 			if (right != null)
@@ -116,6 +119,14 @@ namespace Enterprise.Tests
 			Ui.Pump(200);
 			Assert.Single(messages);
 			Assert.False(dialogShown);
+		}
+
+		[Fact]
+		public void OnlyTheCurrentBadWordIsRedInTheSameContext()
+		{
+			Dialog(Box("the gardin is beutiful")).Check();
+			Answer("gardin", null, "addButton");
+			Answer("beutiful", "beautiful", "cancelButton");
 		}
 
 		[Fact]

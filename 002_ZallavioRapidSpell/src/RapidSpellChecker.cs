@@ -314,9 +314,9 @@ namespace Zallavio.RapidSpell
 
 		/// <summary>
 		/// Suggestions for CurrentBadWord, best first; empty when there is none or it is only a
-		/// duplicate. Hashing gathers the dictionary words one edit away (a delete, transpose,
-		/// replace or insert), or, when there are none, two edits away; phonetic gathers the words
-		/// with the same sound key. User dictionary words join when asked, and split words with
+		/// duplicate. Both methods gather the dictionary words one edit away (a delete, transpose,
+		/// replace or insert); hashing, when there are none, those two edits away; phonetic also
+		/// the words with the same sound key. User dictionary words join when asked, and split words with
 		/// SuggestSplitWords. The candidates are ranked by edit distance, then same letters first
 		/// (a swap), single words without an added apostrophe, matching case, same first letter
 		/// and shorter first; ConsiderationRange is the most candidates kept after ranking, so it
@@ -333,24 +333,18 @@ namespace Zallavio.RapidSpell
 			bool phonetic = suggestionsMethod == SuggestionsMethodType.PhoneticSuggestions;
 			string key = SoundKey(w);
 			HashSet<string> found = new HashSet<string>();
-			if (phonetic)
-			{
-				List<string> same;
-				if (list.Sounds().TryGetValue(key, out same))
-					foreach (string c in same)
-						found.Add(list.Lower[c]);
-			}
-			else
-			{
-				string entry;
-				foreach (string v in Edits(w, list.Alphabet))
-					if (list.Lower.TryGetValue(v, out entry))
-						found.Add(entry);
-				if (found.Count == 0)
-					foreach (KeyValuePair<string, string> e in list.Lower)
-						if (Math.Abs(e.Key.Length - w.Length) <= 2 && Distance(w, e.Key) <= 2)
-							found.Add(e.Value);
-			}
+			List<string> same;
+			if (phonetic && list.Sounds().TryGetValue(key, out same))
+				foreach (string c in same)
+					found.Add(list.Lower[c]);
+			string entry;
+			foreach (string v in Edits(w, list.Alphabet))
+				if (list.Lower.TryGetValue(v, out entry))
+					found.Add(entry);
+			if (!phonetic && found.Count == 0)
+				foreach (KeyValuePair<string, string> e in list.Lower)
+					if (Math.Abs(e.Key.Length - w.Length) <= 2 && Distance(w, e.Key) <= 2)
+						found.Add(e.Value);
 			if (includeUserDictionaryInSuggestions)
 				foreach (string u in userDictionary != null ? (IEnumerable)userDictionary.Words : memoryWords)
 					if (phonetic ? SoundKey(u.ToLowerInvariant()) == key : Distance(w, u.ToLowerInvariant()) <= 2)

@@ -415,6 +415,8 @@ namespace Zallavio.RapidSpell
 			int from = Math.Max(0, bad.StartIndex - ContextLength);
 			int to = Math.Min(text.Length, bad.EndIndex + ContextLength);
 			contextBox.Text = text.Substring(from, to - from).Replace('\r', ' ').Replace('\n', ' ');
+			contextBox.SelectAll();
+			contextBox.SelectionColor = contextBox.ForeColor;
 			contextBox.Select(bad.StartIndex - from, bad.EndIndex - bad.StartIndex);
 			contextBox.SelectionColor = Color.Red;
 			contextBox.Select(0, 0);
