@@ -175,16 +175,31 @@ namespace Enterprise.Tests
 		public void TextControlIsCheckedThroughTheAdapter()
 		{
 			TextControl control = new TextControl();
-			control.Text = "First line.\r\nSecnd line, teh end.";
 			window.Controls.Add(control);
+			control.Focus();
+			// Typed as key presses, each line ended with Enter.
+			Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+			MethodInfo post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage",
+				BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+			foreach (char c in "Frist line.\rSecnd line,\rteh end.")
+			{
+				// Enter is a key down, which the message loop turns into a '\r' character.
+				if (c == '\r')
+					post.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x100), (IntPtr)(int)Keys.Enter, IntPtr.Zero });
+				else
+					post.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x102), (IntPtr)c, IntPtr.Zero });
+				Ui.Pump(10);
+			}
+			Assert.Equal("Frist line.\r\nSecnd line,\r\nteh end.", control.Text);
 			RapidSpellDialog dialog = Dialog();
 			dialog.ThirdPartyTextComponentToCheck = new TXTextControlAdapter(control);
 			dialog.Check();
 
+			Answer("Frist", "First", "changeButton");
 			Answer("Secnd", "Second", "changeButton");
 			Ui.WhenMessage("complete", "OK", messages);
 			Answer("teh", "the", "changeButton");
-			Assert.Equal("First line.\r\nSecond line, the end.", control.Text);
+			Assert.Equal("First line.\r\nSecond line,\r\nthe end.", control.Text);
 			Assert.Single(messages);
 		}
 

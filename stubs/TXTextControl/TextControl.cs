@@ -36,6 +36,19 @@ namespace TXTextControl
 		}
 
 		/// <summary>
+		/// A line break typed with Enter is stored as "\r\n" too.
+		/// </summary>
+		protected override void OnKeyPress(KeyPressEventArgs e)
+		{
+			base.OnKeyPress(e);
+			if (e.KeyChar == '\r' && !e.Handled && !ReadOnly)
+			{
+				SelectedText = "\r\n";
+				e.Handled = true;
+			}
+		}
+
+		/// <summary>
 		/// The current selection.
 		/// </summary>
 		public Selection Selection { get; private set; }
