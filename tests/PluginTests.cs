@@ -191,6 +191,20 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Makes the window the active one as a window manager does, through the root window's
+		/// _NET_ACTIVE_WINDOW (a modal dialog stays active while a window it opens is shown).
+		/// </summary>
+		private static void ActivateAsWindowManager(Form form)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero), root, frame, children;
+			int count;
+			XQueryTree(display, form.Handle, out root, out frame, out children, out count);
+			XChangeProperty(display, root, XInternAtom(display, "_NET_ACTIVE_WINDOW", false), (IntPtr)33, 32, 0, new[] { frame }, 1);
+			XCloseDisplay(display);
+			Ui.WaitFor(() => Form.ActiveForm == form, 5000, "the window to be active");
+		}
+
+		/// <summary>
 		/// Answers GTEM with two templates, the server's choice first though it sorts last; GSLIST
 		/// with the sample's two campaigns; SCORE with new scores for Ann's Spring record, Dan's
 		/// zapped Spring record and Bob's Summer record (those of the asked campaigns). With an
@@ -397,6 +411,19 @@ namespace Enterprise.Tests
 			Assert.Single(seen);
 			Assert.Equal(new[] { "ScoreZAPPED=012 TagX=Spring StatusX=Opened Hot ClicksX=02 OpensX=02" }, Scores("Carla Diaz"));
 			Assert.Equal("Score=001 Tag=Spring Status=Opened Once Clicks=00 Opens=01", Scores("Ann Baker")[0]);
+
+			// Return to the call list, then a new call list brings the Zap window up again.
+			Ui.Click(zap, "ReturnBtn");
+			Ui.Field<ComboBox>(list, "FilterSel").SelectedItem = "Opened Once";
+			Ui.Click(list, "CopyClipBtn");
+			search = (Form)typeof(TagCopy).GetField("id", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			results = (ListView)Ui.Find(search, "Results");
+			results.Items.Cast<ListViewItem>().Single(i => i.Text == "Ann Baker").Selected = true;
+			Invoke(results, "OnDoubleClick", EventArgs.Empty);
+			MinimizeAsWindowManager(list);
+			Ui.WhenMessage("(Ann Baker)", "OK", seen);
+			Ui.Click(Ui.OpenForms().OfType<TagCopyMin>().Single(), "ZapCtBtn");
+			Assert.Equal("ScoreZAPPED=001 TagX=Spring StatusX=Opened Once ClicksX=00 OpensX=01", Scores("Ann Baker")[0]);
 		}
 
 		[Fact]
@@ -462,13 +489,16 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { "None", "Summer", "Autumn", "Spring" }, Items(tagSel));
 
 			string[] merged = null;
+			int progressLeft = -1;
 			List<string> seen = new List<string>();
 			Ui.When<AddTags>(f =>
 			{
 				Ui.Field<ComboBox>(f, "MergeFromCbx").SelectedItem = "Summer";
 				Ui.Field<ComboBox>(f, "MergeToCbx").SelectedItem = "Spring";
+				ActivateAsWindowManager(f);
 				Ui.Click(f, "Merge");
 				merged = Scores("Ann Baker");
+				progressLeft = Ui.OpenForms().OfType<RepairMsg>().Count();
 				Ui.Field<ComboBox>(f, "ZapTagCbx").SelectedItem = "Spring";
 				Ui.WhenMessage("Are you sure you want to ZAP all score data with tag \"Spring\"", "OK", seen);
 				Ui.Click(f, "Zap");
@@ -476,6 +506,7 @@ namespace Enterprise.Tests
 			});
 			Ui.Click(list, "Edit Tags");
 			Assert.Equal(new[] { "Score=001 Tag=Spring Status=Opened Once Clicks=00 Opens=01", "Score=006 Tag=Spring Status=Opened Medium Clicks=01 Opens=01" }, merged);
+			Assert.Equal(0, progressLeft);
 			Assert.Single(seen);
 			Assert.Equal(new[] { "ScoreZAPPED=001 TagX=Spring StatusX=Opened Once ClicksX=00 OpensX=01", "ScoreZAPPED=006 TagX=Spring StatusX=Opened Medium ClicksX=01 OpensX=01" },
 				Scores("Ann Baker"));

@@ -551,9 +551,11 @@ namespace MINEVAN
             }
             finally
             {
+                // Mono ignores Close for a form while another form (this dialog) is modal and
+                // active, so the window is disposed.
                 if (msgForm != null)
                 {
-                    msgForm.Close();
+                    msgForm.Dispose();
                     msgForm = null;
                 }
             }

@@ -680,6 +680,7 @@ namespace MINEVAN
 
 		public void TagCopyMin_Closed()
 		{
+			TagCopyMinObj = null;
 			Form Frm = id as Form;
 			if ( Frm != null )
 			     Frm.WindowState = FormWindowState.Maximized;
