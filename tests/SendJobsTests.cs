@@ -245,13 +245,14 @@ namespace Enterprise.Tests
 		}
 
 		[Theory]
-		[InlineData(false, false, false)]
-		[InlineData(true, true, true)]
-		public void SendToCurrentContactWritesTheMessageAndAHistoryRecordWithTheCheckedParts(bool subject, bool template, bool link)
+		[InlineData(false, false, false, false)]
+		[InlineData(true, true, true, true)]
+		public void SendToCurrentContactWritesTheMessageAndAHistoryRecordWithTheCheckedParts(bool subject, bool template, bool link, bool copy)
 		{
 			Start(Account);
 			SendForm send = OpenEmail("Newsletter");
 			Box<TextBox>(send, "SalutationSC").Text = "See you at the fair.";
+			Box<CheckBox>(send, "CopyToYourself").Checked = copy;
 			string confirmed = Send(send, "Spring offer", Parts(subject, template, link));
 
 			Assert.Equal("ann.baker@example.com Now", confirmed);
@@ -260,7 +261,9 @@ namespace Enterprise.Tests
 			string message = Message(id, 0);
 			Assert.StartsWith("To: ann.baker@example.com\r\nSubject: Spring offer\r\n", message);
 			Assert.Contains("<p>Dear Ann,</p>\n<p>See you at the fair.</p>", message);
-			Assert.Equal(1, OutboxCount());
+			Assert.Equal(copy ? 2 : 1, OutboxCount());
+			if (copy)
+				Assert.StartsWith("To: demo@example.com\r\nSubject: Spring offer\r\n", File.ReadAllText(Path.Combine(outbox, id + "-copy.htm")));
 			Assert.Equal("DormeRel email", record.Regarding);
 			List<string> parts = new List<string>();
 			if (template)

@@ -16,7 +16,7 @@ namespace SpeServer {
             S.Start();
             Console.WriteLine("DormeRel Email server stand-in listening on http://127.0.0.1:" + Port + "/ and http://localhost:" + Port + "/");
             Console.WriteLine("Outbox: " + Outbox);
-            Console.WriteLine("Sample account (Account,UserID,Password): " + File.ReadAllLines(Path.Combine(Data, "accounts.csv"))[1]);
+            Console.WriteLine("Sample account (Account,UserID,Password,Email): " + File.ReadAllLines(Path.Combine(Data, "accounts.csv"))[1]);
             Console.WriteLine("Press Enter or Ctrl+C to stop.");
             // Without a console to read (run in the background) it waits until it is stopped.
             if (Console.ReadLine() == null) {

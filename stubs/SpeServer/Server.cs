@@ -16,7 +16,7 @@ using MITETO;
 
 namespace SpeServer {
     /// <summary>
-    /// The server. Accounts come from accounts.csv (Account,UserID,Password) in the data folder and
+    /// The server. Accounts come from accounts.csv (Account,UserID,Password,Email) in the data folder and
     /// every account starts with the data folder's templates (*.htm, *.html; the name is the file name
     /// without extension). Requests are answered one at a time.
     /// </summary>
@@ -42,6 +42,8 @@ namespace SpeServer {
             public string Host;
             public DateTime Time;
             public bool Sent;
+            // The account holder's address when "Copy To Yourself" (S7) was ticked, else null.
+            public string CopyTo;
             public List<Recipient> Recipients = new List<Recipient>();
         }
 
@@ -49,6 +51,7 @@ namespace SpeServer {
             public string Name;
             public string UserID;
             public string Password;
+            public string Email;
             public string Level = "Basic";
             public string Salutation = string.Empty;
             public string LastTemplate;
@@ -98,6 +101,7 @@ namespace SpeServer {
                     A.Name = Cols[0].Trim();
                     A.UserID = Cols[1].Trim();
                     A.Password = Cols[2].Trim();
+                    A.Email = Cols.Length > 3 ? Cols[3].Trim() : null;
                     A.Templates = new SortedDictionary<string, string>(Templates, StringComparer.OrdinalIgnoreCase);
                     Accounts.Add(A);
                 }
@@ -298,6 +302,8 @@ namespace SpeServer {
                     A.Pending.Template = (string)Req["S5"];
                     A.Pending.Html = Html;
                     A.Pending.Message = (string)Req["S11"] ?? string.Empty;
+                    // S9 ("SwiftNotify") is taken and not used.
+                    A.Pending.CopyTo = (string)Req["S7"] == "isChecked" ? A.Email : null;
                     Ans["R2_CSV"] = Table(Cols.ToArray(), new List<string[]>());
                     break;
                 case "ADD2DB":
@@ -480,17 +486,25 @@ namespace SpeServer {
 
         private void Deliver(Campaign C) {
             Directory.CreateDirectory(Outbox);
+            string Copy = null;
             for (int N = 0; N < C.Recipients.Count; N++) {
                 Recipient R = C.Recipients[N];
                 if (R.Fixed != null) continue;
                 string Track = "http://" + C.Host + "/SpeTrack.aspx?C=" + C.ID + "&Inx=" + N;
-                string Html = LinkPattern.Replace(Merge(C.Html, C.Message, R.Values), M => M.Groups[1].Value + M.Groups[2].Value
+                string Merged = Merge(C.Html, C.Message, R.Values);
+                Copy = Copy ?? Merged;
+                string Html = LinkPattern.Replace(Merged, M => M.Groups[1].Value + M.Groups[2].Value
                     + Track + "&E=click&U=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(M.Groups[3].Value)) + M.Groups[2].Value);
                 string Img = "<img src=\"" + Track + "&E=open\" width=\"1\" height=\"1\" alt=\"\">";
                 int Body = Html.LastIndexOf("</body>", StringComparison.OrdinalIgnoreCase);
                 Html = Body < 0 ? Html + Img : Html.Insert(Body, Img);
                 File.WriteAllText(Path.Combine(Outbox, C.ID + "-" + N + ".htm"),
                     "To: " + R.Email + "\r\nSubject: " + C.Subject + "\r\n\r\n" + Html);
+            }
+            // The copy is the first recipient's message, untracked so that it counts for no one.
+            if (C.CopyTo != null && Copy != null) {
+                File.WriteAllText(Path.Combine(Outbox, C.ID + "-copy.htm"),
+                    "To: " + C.CopyTo + "\r\nSubject: " + C.Subject + "\r\n\r\n" + Copy);
             }
             C.Sent = true;
         }
