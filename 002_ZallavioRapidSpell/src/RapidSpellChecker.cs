@@ -316,8 +316,8 @@ namespace Zallavio.RapidSpell
 		/// Suggestions for CurrentBadWord, best first; empty when there is none or it is only a
 		/// duplicate. Both methods gather the dictionary words one edit away (a delete, transpose,
 		/// replace or insert); hashing, when there are none, those two edits away; phonetic also
-		/// the words with the same sound key. User dictionary words join when asked, and split words with
-		/// SuggestSplitWords. The candidates are ranked by edit distance, then same letters first
+		/// the words with the same sound key. User dictionary words join when asked, and split
+		/// words with SuggestSplitWords. The candidates are ranked by edit distance, then same letters first
 		/// (a swap), single words without an added apostrophe, matching case, same first letter
 		/// and shorter first; ConsiderationRange is the most candidates kept after ranking, so it
 		/// caps the list returned.
