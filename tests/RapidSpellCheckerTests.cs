@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 using Zallavio.RapidSpell;
@@ -54,6 +55,9 @@ namespace Enterprise.Tests
                 "goverment:government", "neccessary:necessary", "mornin:morning", "recieve:receive",
                 "definately:definitely", "tomorow:tomorrow", "seperate:separate", "occured:occurred",
                 "untill:until", "becuase:because", "thier:their", "freind:friend" };
+            // Phonetic ranks the words that sound alike first at the same distance.
+            if (method == SuggestionsMethodType.PhoneticSuggestions)
+                pairs = pairs.Concat(new[] { "Secnd:Second", "Ths:This", "flowr:flower" }).ToArray();
             foreach (string pair in pairs)
             {
                 string typo = pair.Split(':')[0], right = pair.Split(':')[1];
@@ -62,7 +66,7 @@ namespace Enterprise.Tests
 
                 ArrayList suggestions = checker.FindSuggestions();
                 int place = suggestions.IndexOf(right);
-                Assert.True(place >= 0 && place < 3, typo + ": " + string.Join(",", suggestions.ToArray()));
+                Assert.True(place >= 0 && place < (typo == "Secnd" ? 1 : 3), typo + ": " + string.Join(",", suggestions.ToArray()));
                 Assert.True(suggestions.Count <= 20);
             }
         }

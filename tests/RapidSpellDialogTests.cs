@@ -152,6 +152,25 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ACheckAfterACancelChecksTheNextBoxInANewDialog()
+		{
+			TextBox first = Box("the flowr is nice");
+			TextBox second = Box("a beutiful day");
+			RapidSpellDialog dialog = Dialog(first, second);
+			dialog.AlwaysShowDialog = false;
+			dialog.Check();
+			Answer("flowr", null, "cancelButton");
+
+			first.Text = "the flower is nice";
+			dialog.Check();
+			Ui.WhenMessage("complete", "OK", messages);
+			Answer("beutiful", "beautiful", "changeButton");
+			Assert.Null(Gui());
+			Assert.Single(messages);
+			Assert.Equal("a beautiful day", second.Text);
+		}
+
+		[Fact]
 		public void GermanDialogShowsGermanTextsButKeepsCustomOnes()
 		{
 			RapidSpellDialog dialog = Dialog(Box("A tset."));

@@ -317,9 +317,9 @@ namespace Zallavio.RapidSpell
 		/// duplicate. Both methods gather the dictionary words one edit away (a delete, transpose,
 		/// replace or insert); hashing, when there are none, those two edits away; phonetic also
 		/// the words with the same sound key. User dictionary words join when asked, and split
-		/// words with SuggestSplitWords. The candidates are ranked by edit distance, then same letters first
-		/// (a swap), single words without an added apostrophe, matching case, same first letter
-		/// and shorter first; ConsiderationRange is the most candidates kept after ranking, so it
+		/// words with SuggestSplitWords. The candidates are ranked by edit distance, then (phonetic)
+		/// same sound key first, same letters first (a swap), single words without an added
+		/// apostrophe, matching case, same first letter and shorter first; ConsiderationRange is the most candidates kept after ranking, so it
 		/// caps the list returned.
 		/// </summary>
 		public ArrayList FindSuggestions()
@@ -361,6 +361,7 @@ namespace Zallavio.RapidSpell
 				string lc = c.ToLowerInvariant();
 				rank[c] = new int[] {
 					Distance(w, lc),
+					phonetic && SoundKey(lc) != key ? 1 : 0,
 					SortedLetters(lc) == SortedLetters(w) ? 0 : 1,
 					lc.IndexOf(' ') < 0 && (lc.IndexOf('\'') < 0 || w.IndexOf('\'') >= 0) ? 0 : 1,
 					char.IsUpper(c[0]) && !char.IsUpper(bad[0]) ? 1 : 0,

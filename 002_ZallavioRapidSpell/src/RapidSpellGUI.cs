@@ -490,7 +490,8 @@ namespace Zallavio.RapidSpell
 
 		/// <summary>
 		/// Shows the finished box (unless cancelled), raises SpellCheckFinished and disposes the
-		/// dialog when DisposeAtEnd. A listener may start the next check on this dialog.
+		/// dialog when DisposeAtEnd or cancelled (a cancelled dialog is not reused). A listener
+		/// may start the next check on this dialog.
 		/// </summary>
 		private void End()
 		{
@@ -499,7 +500,7 @@ namespace Zallavio.RapidSpell
 			if (showFinishedMessageBox && !cancelled)
 				MessageBox.Show(T(CheckCompletePopUpText), T(CheckCompletePopUpTitle),
 					MessageBoxButtons.OK, MessageBoxIcon.Information);
-			bool dispose = disposeAtEnd;
+			bool dispose = disposeAtEnd || cancelled;
 			if (SpellCheckFinished != null)
 				SpellCheckFinished(this, new SpellCheckEventArgs(cancelled));
 			if (dispose)
