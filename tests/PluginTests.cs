@@ -473,8 +473,10 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { "None", "Autumn", "Spring" }, Items(tagSel));
 
 			string[] scanned = null;
+			int scanProgressLeft = -1;
 			Ui.When<AddTags>(f =>
 			{
+				ActivateAsWindowManager(f);
 				Ui.When<TagScan>(s =>
 				{
 					ListBox found = Ui.Field<ListBox>(s, "TagList");
@@ -483,9 +485,11 @@ namespace Enterprise.Tests
 					Ui.Click(s, "Add Selected Tags");
 				});
 				Ui.Click(f, "Scan");
+				scanProgressLeft = Ui.OpenForms().OfType<TagScanMsg>().Count();
 			});
 			Ui.Click(list, "Edit Tags");
 			Assert.Equal(new[] { "Spring", "Summer" }, scanned);
+			Assert.Equal(0, scanProgressLeft);
 			Assert.Equal(new[] { "None", "Summer", "Autumn", "Spring" }, Items(tagSel));
 
 			string[] merged = null;

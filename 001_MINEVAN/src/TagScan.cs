@@ -97,10 +97,11 @@ namespace MINEVAN
             finally
             {
                 // This runs when the scan ends, fails or is stopped, so the progress window always
-                // closes. Tags found so far stay listed.
+                // closes. Tags found so far stay listed. Mono ignores Close for a form while
+                // another form (Edit Tags) is modal and active, so the window is disposed.
                 if (TagMsg != null)
                 {
-                    TagMsg.Close();
+                    TagMsg.Dispose();
                     TagMsg = null;
                 }
             }
