@@ -319,8 +319,8 @@ namespace Zallavio.RapidSpell
 		/// the words with the same sound key. User dictionary words join when asked, and split
 		/// words with SuggestSplitWords. The candidates are ranked by edit distance, then (phonetic)
 		/// same sound key first, same letters first (a swap), single words without an added
-		/// apostrophe, matching case, same first letter and shorter first; ConsiderationRange is the most candidates kept after ranking, so it
-		/// caps the list returned.
+		/// apostrophe, matching case, same first letter and shorter first; ConsiderationRange is
+		/// the most candidates kept after ranking, so it caps the list returned.
 		/// </summary>
 		public ArrayList FindSuggestions()
 		{
