@@ -435,6 +435,11 @@ namespace Enterprise.Tests
 			Ui.Click(list, "Repair");
 
 			Assert.Equal("Score=004 Tag=Spring Status=Opened Warm Clicks=00 Opens=04, " + Spring, edited.Details);
+			// With tag None and no status word every record is repaired.
+			edited.Details = "{\\rtf1\\ansi " + edited.Details;
+			Ui.Field<ComboBox>(list, "TagSel").SelectedIndex = 0;
+			Ui.Click(list, "Repair");
+			Assert.Equal("Score=004 Tag=Spring Status=Opened Warm Clicks=00 Opens=04, " + Spring, edited.Details);
 			Assert.StartsWith("Score=000 Tag=Spring Status=NoResult Clicks=00 Opens=00, Template: Spring Sale",
 				app.ActFramework.Histories.GetHistories(null, Contact("Erin Fox")).First().Details);
 			Assert.Empty(Ui.OpenForms().OfType<RepairMsg>());
@@ -506,6 +511,10 @@ namespace Enterprise.Tests
 				Ui.Field<ComboBox>(f, "ZapTagCbx").SelectedItem = "Spring";
 				Ui.WhenMessage("Are you sure you want to ZAP all score data with tag \"Spring\"", "OK", seen);
 				Ui.Click(f, "Zap");
+				// A tag merged into itself stays.
+				Ui.Field<ComboBox>(f, "MergeFromCbx").SelectedItem = "Spring";
+				Ui.Field<ComboBox>(f, "MergeToCbx").SelectedItem = "Spring";
+				Ui.Click(f, "Merge");
 				Ui.Click(f, "Close");
 			});
 			Ui.Click(list, "Edit Tags");

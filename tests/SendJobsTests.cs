@@ -2,6 +2,7 @@ extern alias SpeServerExe;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -39,6 +40,7 @@ namespace Enterprise.Tests
 		private readonly string host;
 		private readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
 		private readonly SpeServerExe::SpeServer.Server server;
+		private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 		private ActApplication app;
 
 		public SendJobsTests()
@@ -64,6 +66,7 @@ namespace Enterprise.Tests
 		public void Dispose()
 		{
 			Ui.CloseAll();
+			CultureInfo.CurrentCulture = culture;
 			server.Stop();
 			foreach (KeyValuePair<string, byte[]> file in saved)
 			{
@@ -251,7 +254,7 @@ namespace Enterprise.Tests
 		{
 			Start(Account);
 			SendForm send = OpenEmail("Newsletter");
-			Box<TextBox>(send, "SalutationSC").Text = "See you at the fair.";
+			Box<TextBox>(send, "SalutationSC").Text = "See you at the caf\u00e9.";
 			Box<CheckBox>(send, "CopyToYourself").Checked = copy;
 			string confirmed = Send(send, "Spring offer", Parts(subject, template, link));
 
@@ -260,7 +263,7 @@ namespace Enterprise.Tests
 			string id = Campaign(record);
 			string message = Message(id, 0);
 			Assert.StartsWith("To: ann.baker@example.com\r\nSubject: Spring offer\r\n", message);
-			Assert.Contains("<p>Dear Ann,</p>\n<p>See you at the fair.</p>", message);
+			Assert.Contains("<p>Dear Ann,</p>\n<p>See you at the caf&#233;.</p>", message);
 			Assert.Equal(copy ? 2 : 1, OutboxCount());
 			if (copy)
 				Assert.StartsWith("To: demo@example.com\r\nSubject: Spring offer\r\n", File.ReadAllText(Path.Combine(outbox, id + "-copy.htm")));
@@ -331,11 +334,13 @@ namespace Enterprise.Tests
 		}
 
 		[Theory]
-		[InlineData("SearchTagRdo", "Autumn fair", "Autumn fair|Spring|Summer")]
-		[InlineData("ExistSearchTagRdo", "Summer", "Summer|Spring")]
-		[InlineData("SubjectRdo", "Fair news", "Fair news|Spring|Summer")]
-		public void ProScheduleSendSendsAtTheChosenTimeAndRecordsTheSearchTag(string choice, string tag, string tags)
+		[InlineData("SearchTagRdo", "Autumn fair", "Autumn fair|Spring|Summer", null)]
+		[InlineData("ExistSearchTagRdo", "Summer", "Summer|Spring", null)]
+		[InlineData("SubjectRdo", "Fair news", "Fair news|Spring|Summer", "de-DE")]
+		public void ProScheduleSendSendsAtTheChosenTimeAndRecordsTheSearchTag(string choice, string tag, string tags, string cultureName)
 		{
+			if (cultureName != null)
+				CultureInfo.CurrentCulture = new CultureInfo(cultureName);
 			File.WriteAllLines(Path.Combine(Dir, "SYRITROTags.config"), new[] { "Spring", "Summer" }, Encoding.Unicode);
 			server.SetProductLevel("demo", "Pro");
 			Start(Account);
@@ -348,6 +353,8 @@ namespace Enterprise.Tests
 				Box<DateTimePicker>(f, "TimePick").Value = at;
 				Ui.Click(f, "OKBtn");
 			});
+			List<string> errors = new List<string>();
+			Ui.WhenMessage("There was a problem sending", "OK", errors);
 			string confirmed = Send(send, "Fair news", f =>
 			{
 				Ui.Click(f, choice);
@@ -357,9 +364,10 @@ namespace Enterprise.Tests
 					Box<ComboBox>(f, "ExistingTagCbo").SelectedItem = tag;
 			}, "ScheduleSendBtn");
 
+			Assert.Empty(errors);
 			Assert.Equal("ann.baker@example.com " + at.ToString("M/d/yyyy, hh:mmtt"), confirmed);
 			History record = Last(Contact("Ann Baker"));
-			Assert.Equal("DormeRel email Scheduled For 10AM " + at.ToString("MMM d, yyyy"), record.Regarding);
+			Assert.Equal("DormeRel email Scheduled For " + at.ToString("htt MMM d, yyyy"), record.Regarding);
 			Assert.Equal("Score=000 Tag=" + tag + " Status=NoResult Clicks=00 Opens=00, Subject: Fair news, " + Campaign(record), record.Details);
 			Assert.Equal(tags, string.Join("|", SendResult.LoadTagsFile().Cast<string>()));
 			Assert.Equal(0, OutboxCount());

@@ -351,10 +351,12 @@ namespace MINEVAN
 
         private void ScanDatabaseBtn_Click(object sender, System.EventArgs e)
         {
-            TagScan Scan = new TagScan(ACTAPP);
-            // A tag picked in the scan dialog closes this dialog too.
-            if (Scan.ShowDialog(this) == DialogResult.OK)
-                DialogResult = DialogResult.OK;
+            using (TagScan Scan = new TagScan(ACTAPP))
+            {
+                // A tag picked in the scan dialog closes this dialog too.
+                if (Scan.ShowDialog(this) == DialogResult.OK)
+                    DialogResult = DialogResult.OK;
+            }
         }
 
         /// <summary>
@@ -433,16 +435,19 @@ namespace MINEVAN
                                 catch
                                 {
                                     // A failing record is counted and skipped so one bad history
-                                    // does not stop the whole pass. The count is never shown.
+                                    // does not stop the whole pass. The count is shown at the end.
                                     cnt++;
                                 }
                             }
                         }
                     }
+                    if (cnt > 0)
+                        MessageBox.Show(this, "There were problems Zapping " + cnt + " history records.  This may be due to a multi user environment where you do not have access to this contact records.", "DormeRel Email Edit Tags");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(this, "There was a problem Zapping history records.\r\n\r\n" + ex.Message, "DormeRel Email Edit Tags");
             }
             finally
             {
@@ -473,9 +478,9 @@ namespace MINEVAN
                 msgForm.TopMsg = "Merging History Records";
                 msgForm.Show();
                 ContactList contactList = ACTAPP.ActFramework.Contacts.GetContacts(null);
+                int cnt = 0;
                 if (contactList != null)
                 {
-                    int cnt = 0;
                     for (int ci = 0; ci < contactList.Count && !msgForm.IsStop; ci++)
                     {
                         Application.DoEvents();
@@ -535,10 +540,13 @@ namespace MINEVAN
                             }
                         }
                     }
+                    if (cnt > 0)
+                        MessageBox.Show(this, "There were problems Merging " + cnt + " history records.  This may be due to a multi user environment where you do not have access to this contact records.", "DormeRel Email Edit Tags");
                 }
                 // The source tag is removed from the tags file only when the pass was not stopped,
-                // so a stopped merge leaves the source tag available to run again.
-                if (!msgForm.IsStop)
+                // no record failed and the tags differ, so the source tag stays available to run
+                // again and a tag merged into itself is kept.
+                if (!msgForm.IsStop && cnt == 0 && FromName != MergeToCbx.Text)
                 {
                     ArrayList tags = SendResult.LoadTagsFile();
                     tags.Remove(FromName);
@@ -546,8 +554,9 @@ namespace MINEVAN
                     LoadTagsLists();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(this, "There was a problem Merging history records.\r\n\r\n" + ex.Message, "DormeRel Email Edit Tags");
             }
             finally
             {

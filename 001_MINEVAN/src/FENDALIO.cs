@@ -179,7 +179,7 @@ namespace MINEVAN
 				//Clear the variable until we need it again.
 				URLToOpen=null;
 			}
-			else if(ImportFileName!=null)
+			if(ImportFileName!=null)
 			{
 				// The stored file name only signals that an import was requested; the wizard is
 				// opened with an empty path.
@@ -204,8 +204,7 @@ namespace MINEVAN
 			AddMenuItem("act-ui://com.act/application/menu/tools/DormeRelEmail","DormeRel Email",EmailHandler,"MINEVAN.E_icon.ico");
 			AddMenuItem("act-ui://com.act/application/menu/tools/DormeRelScores","DormeRel Scores",EmailHandler,"MINEVAN.S_icon.ico");
 
-			// The lock handler is attached on every logon and never detached in BeforeLogoff, so
-			// repeated logons in one session add it again.
+			// The lock handler is attached on every logon and detached in BeforeLogoff.
 			ACTAPP.ActFramework.Database.BeforeDatabaseLock += new Act.Framework.Database.DatabaseLockHandler(BeforeDatabaseLock);
 		}
 
@@ -213,6 +212,7 @@ namespace MINEVAN
 		{
 			RemoveMenuItem("act-ui://com.act/application/menu/tools/DormeRelEmail");
 			RemoveMenuItem("act-ui://com.act/application/menu/tools/DormeRelScores");
+			ACTAPP.ActFramework.Database.BeforeDatabaseLock -= new Act.Framework.Database.DatabaseLockHandler(BeforeDatabaseLock);
 
 			//Remove the toolbar buttons we added.
 			foreach(CommandBarButton CBB in MyButtons)
@@ -401,8 +401,14 @@ namespace MINEVAN
 					if(System.IO.File.Exists(ParmFile))
 					{
 						StreamReader SR=new StreamReader(ParmFile);
-						Parms=MITETO.MITETOHelper.DecodeParms(SR.ReadToEnd());
-						((System.IO.StreamReader)SR).Close();
+						try
+						{
+							Parms=MITETO.MITETOHelper.DecodeParms(SR.ReadToEnd());
+						}
+						finally
+						{
+							((System.IO.StreamReader)SR).Close();
+						}
 					}
 					else
 						Parms=new Hashtable();

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using System.Net;
+using System.Globalization;
 using Microsoft.Win32;
 using MITETO;
 
@@ -1046,8 +1047,8 @@ namespace MINEVAN {
                 AddSendField('S', 1, "SEND");
             } else {
                 AddSendField('S', 1, "SCHEDULE");
-                AddSendField('S', 32, SceduleTime.ToString("MM/dd/yyyy"));
-                AddSendField('S', 33, SceduleTime.ToString("hh:mmtt"));
+                AddSendField('S', 32, SceduleTime.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
+                AddSendField('S', 33, SceduleTime.ToString("hh:mmtt", CultureInfo.InvariantCulture));
             }
             AddSendField('S', 2, (string)FENDALIO.Parms["Account"]);
             AddSendField('S', 10, (string)FENDALIO.Parms["UserID"]);
@@ -1586,7 +1587,7 @@ namespace MINEVAN {
             if (Directory.Exists(MyDoc + @"\High Impact eMail 3.0\My High Impact eMails") && HighImpacteMailEnabled) {
                 LoadGMT.InitialDirectory = MyDoc + @"\High Impact eMail 3.0\My High Impact eMails";
             } else {
-                FENDALIO.FENDALIOInstance.OpenURLWithDelay("http://" + (string)FENDALIO.Parms["SPEServer"]
+                FENDALIO.FENDALIOInstance.OpenURLWithDelay(FENDALIO.URLPreFix + (string)FENDALIO.Parms["SPEServer"]
                     + "/SpeImportTemplateV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" +
                                                            (string)FENDALIO.Parms["UserID"] +
                                                            "&Code=" + MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) +
@@ -1617,7 +1618,7 @@ namespace MINEVAN {
                     AddSendField('S', 12, FENDALIO.PIVersion);
                     AddSendField('S', 20, FileName);
                     AddSendField('S', 21, Src);
-                    XMLResult = MITETOHelper.DoHttpPOST("http://"
+                    XMLResult = MITETOHelper.DoHttpPOST(FENDALIO.URLPreFix
                         + (string)FENDALIO.Parms["SPEServer"]
                         + "/SpeAutoImportTemplateV7.aspx"
                                                                      , SendHash);

@@ -583,9 +583,9 @@ namespace MINEVAN
 										int offset = histList[j].Details.IndexOf("Score");
 										// Requiring offset > 0 skips records that already begin
 										// with "Score", so a record that has been repaired is not
-										// rewritten again. The search string must also appear
-										// after the start of Details.
-										if (offset > 0 && histList[j].Details.IndexOf(Search) > 0 )
+										// rewritten again. The search string, when there is one,
+										// must also appear after the start of Details.
+										if (offset > 0 && (Search.Length == 0 || histList[j].Details.IndexOf(Search) > 0) )
 										{
 											// Keep the text from "Score" onward, cut at the last
 											// "\par" followed by CRLF and "}".
@@ -602,16 +602,19 @@ namespace MINEVAN
 								catch
 								{
 									// A failure on one record is counted and the loop moves on to
-									// the next record.
+									// the next record; the count is shown at the end.
 									Probs++;
 								}
 							}
 						}
 					}
+					if (Probs > 0)
+						MessageBox.Show(this, "There were problems Repairing " + Probs + " history records.  This may be due to a multi user environment where you do not have access to this contact records.", "DormeRel Email for ACT!");
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(this, "There was a problem Repairing history records.\r\n\r\n" + ex.Message, "DormeRel Email for ACT!");
 			}
 			finally
 			{
@@ -629,6 +632,7 @@ namespace MINEVAN
 		{
 			AddTags AT = new AddTags( ACTAPP );
 			AT.ShowDialog(this);
+			AT.Dispose();
 			// Reload after editing so added or removed tags appear. This resets the selection to
 			// the first tag.
 			LoadTagsList();

@@ -194,10 +194,10 @@ public class MITETOHelper {
     HttpWebRequest Wr = (HttpWebRequest) WebRequest.Create(URL);
     Wr.Timeout = 30000;
     Wr.Method = "GET";
-    HttpWebResponse Hr = (HttpWebResponse) Wr.GetResponse();
-    Stream Rs = Hr.GetResponseStream();
-    StreamReader Sr = new StreamReader(Rs);
-    return DecodeParms(Sr.ReadToEnd());
+    using (HttpWebResponse Hr = (HttpWebResponse) Wr.GetResponse())
+    using (StreamReader Sr = new StreamReader(Hr.GetResponseStream())) {
+      return DecodeParms(Sr.ReadToEnd());
+    }
   } //end DoHttpGET
 
   //Do HTTP POST and create Hashtable from the result 
@@ -211,15 +211,15 @@ public class MITETOHelper {
     HttpWebRequest Wr = (HttpWebRequest) WebRequest.Create(URL);
     Wr.Timeout = Timeout;
     Wr.Method = "POST";
-    byte[] B = Encoding.ASCII.GetBytes(EncodeParms(Parms));
+    byte[] B = Encoding.UTF8.GetBytes(EncodeParms(Parms));
     Wr.ContentLength = B.Length;
-    Stream Rs = Wr.GetRequestStream();
-    Rs.Write(B, 0, B.Length);
-    Rs.Close();
-    HttpWebResponse Hr = (HttpWebResponse) Wr.GetResponse();
-    Rs = Hr.GetResponseStream();
-    StreamReader Sr = new StreamReader(Rs);
-    return DecodeParms(Sr.ReadToEnd());
+    using (Stream Rs = Wr.GetRequestStream()) {
+      Rs.Write(B, 0, B.Length);
+    }
+    using (HttpWebResponse Hr = (HttpWebResponse) Wr.GetResponse())
+    using (StreamReader Sr = new StreamReader(Hr.GetResponseStream())) {
+      return DecodeParms(Sr.ReadToEnd());
+    }
   } //end DoHttpPOST
 
 
