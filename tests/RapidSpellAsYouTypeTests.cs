@@ -175,6 +175,11 @@ namespace Enterprise.Tests
 			ClickItem(RightClick(adapter, 13), "Second");
 			Assert.Equal("First line.\r\nSecond line.", control.Text);
 			WaitFlagged(checker, "");
+
+			bool disposed = false;
+			((IAYTTextBox)adapter).Disposed += delegate { disposed = true; };
+			control.Dispose();
+			Assert.True(disposed);
 		}
 	}
 }

@@ -137,12 +137,13 @@ namespace Zallavio.RapidSpell
         	System.Threading.Thread.Sleep(100);
             RapidSpellAsYouType.RepaintUnderlines(); 
         }
+        private System.Threading.Thread t=null;
         /// <summary>
-        /// The event handler returns at once and the repaint follows later. A background thread
-        /// does not keep the process alive at exit.
+        /// The event handler returns at once and the repaint follows later; while one repaint is
+        /// pending no other thread is started. A background thread does not keep the process
+        /// alive at exit.
         /// </summary>
         private void delayPaint(){
-        	System.Threading.Thread t=null;
         	if(t==null || !t.IsAlive){
 	        	t = new System.Threading.Thread(new System.Threading.ThreadStart(delayPaintThread));
 	            t.IsBackground=true;

@@ -745,6 +745,7 @@ namespace Zallavio.RapidSpell
             if(MdiParent != null)
             	rs.MdiParent = MdiParent;
             
+            rs.Load -= new EventHandler(CheckerLoaded);
             rs.Load += new EventHandler(CheckerLoaded);
 
 			Texts.ApplyToRSGUI(rs);

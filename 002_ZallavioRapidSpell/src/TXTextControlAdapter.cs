@@ -42,9 +42,10 @@ namespace Zallavio.RapidSpell
         }
         
         /// <summary>
-        /// This runs when the TextControl is disposed. It unhooks every handler added in
-        /// setTextControl, including this one, so the adapter no longer receives events from a dead
-        /// control. The txc field still refers to the disposed control.
+        /// This runs when the TextControl is disposed, and from setTextControl for the control set
+        /// before. It unhooks every handler added in setTextControl, including this one, so the
+        /// adapter no longer receives events from that control. Only a disposed control raises the
+        /// adapter's Disposed; the txc field still refers to it.
         /// </summary>
         private void OnTBDisposed(object s, EventArgs e)
         {
@@ -62,6 +63,9 @@ namespace Zallavio.RapidSpell
             ((Control)txc).GotFocus -= OnEnter;
 
             ((Component)txc).Disposed -= OnTBDisposed;
+
+            if (s == txc && Disposed != null)
+                Disposed(this, e);
         }
 
         /// <summary>
@@ -70,6 +74,8 @@ namespace Zallavio.RapidSpell
         /// </summary>
         private void setTextControl(TextControl txc)
         {
+            if (this.txc != null)
+                OnTBDisposed(this, EventArgs.Empty);
             this.txc = txc;
             txc.Changed += OnTextChanged;
 
@@ -828,7 +834,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
     [StructLayoutAttribute(LayoutKind.Sequential)]
     struct PAINTSTRUCT
     {
-        public int hdc;
+        public IntPtr hdc;
         public bool fErase;
         public RECT rcPaint;
         public bool fRestore;
