@@ -284,7 +284,7 @@ namespace MINEVAN
 				// constructor throw and be swallowed below.
 				Stream s=ThisAssembly.GetManifestResourceStream(IconFile);
 				Icon MyIcon=new Icon(s);
-				((System.IO.Stream)s).Close();
+				s.Close();
 
 				//Add the new Icon as a toolbar button.
 				CommandBarButton MyIconButton = new CommandBarButton(MenuText,MenuText,null,urn,MyIcon,CommandBarControl.ItemDisplayStyle.Icon, false);
@@ -364,13 +364,13 @@ namespace MINEVAN
 		/// Set the default values for missing parameters and show the form.
 		/// The form is shown again when it asks for a retry.
 		/// </summary>
-		/// <param name="sDummy"></param>
-		private void DoSendEmail(string sDummy)
+		/// <param name="urn"></param>
+		private void DoSendEmail(string urn)
 		{
 			// The command handler receives the URN of the clicked entry; both menu entries and
 			// their toolbar buttons share this handler, so only the presence of "DormeRelScores"
 			// in that string selects the scores window over the email window.
-			bool isScoresDispatch=sDummy.IndexOf("DormeRelScores")>=0;
+			bool isScoresDispatch=urn.IndexOf("DormeRelScores")>=0;
 			// Only one window is kept open at a time: a previous send or scores window is closed
 			// before the new one replaces it in TheSPEForm.
 			if (TheSPEForm != null)
@@ -407,7 +407,7 @@ namespace MINEVAN
 						}
 						finally
 						{
-							((System.IO.StreamReader)SR).Close();
+							SR.Close();
 						}
 					}
 					else

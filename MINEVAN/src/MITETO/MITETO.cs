@@ -16,11 +16,9 @@ public class MITETOHelper {
   //https to send the password encrypted this way, it is **not** secure.
   public static string EncryptPassword(string Psw) {
     StringBuilder M = new StringBuilder(Psw.Length*2);
-    char C;
     short V;
-    foreach (char C1 in Psw) {
-      C = C1;
-      V = (short) (((short) C) - 28);
+    foreach (char C in Psw) {
+      V = (short) (C - 28);
       if (V > 99) V = 99;
       M.Append(V.ToString("00"));
     }
@@ -224,14 +222,14 @@ public class MITETOHelper {
 
 
   //Logging facilities
-  private static string SSLFileName = null;
+  private static string LogFileName = null;
   private static readonly Encoding LogFileEncode = Encoding.GetEncoding("ISO-8859-1");
 
   public static void SupperSimpleLog(string Message) {
-    if (SSLFileName == null) {
-      SSLFileName = SPEWhereAmI.Where + "SPESSL.log";
+    if (LogFileName == null) {
+      LogFileName = SPEWhereAmI.Where + "SPESSL.log";
     }
-    StreamWriter sw = new StreamWriter(new System.IO.FileStream(SSLFileName, 
+    StreamWriter sw = new StreamWriter(new System.IO.FileStream(LogFileName, 
       System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Read),
       LogFileEncode);
     sw.Write(System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss, "));
