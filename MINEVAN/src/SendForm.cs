@@ -75,25 +75,18 @@ namespace MINEVAN {
             public bool Sel;
             private string Name;
             public TemplateItem(string TemplateStr) {
-                switch (TemplateStr.StartsWith("salutation,")) {
-                    case true:
-                        Sal = true;
-                        Name = TemplateStr.Substring(11);
-                        break;
-                    case false:
-                        Sal = false;
-                        Name = TemplateStr;
-                        break;
+                if (TemplateStr.StartsWith("salutation,")) {
+                    Sal = true;
+                    Name = TemplateStr.Substring(11);
+                } else {
+                    Sal = false;
+                    Name = TemplateStr;
                 }
-                switch (Name.StartsWith("SpeActive,")) {
-                    case true:
-                        Sel = true;
-                        Name = Name.Substring(10);
-                        break;
-                    case false:
-                        Sel = false;
-                        Name = Name;
-                        break;
+                if (Name.StartsWith("SpeActive,")) {
+                    Sel = true;
+                    Name = Name.Substring(10);
+                } else {
+                    Sel = false;
                 }
             }
             public TemplateItem(string Name, bool Sal, bool Sel) {
@@ -252,7 +245,7 @@ namespace MINEVAN {
                     }
                     StreamWriter FileXML = new StreamWriter(FENDALIO.TemplateFile, false);
                     FileXML.WriteLine("Template Name,Salutation Code");
-                    string[,] Res = (string[,])ResponseParms["R2_CSV"]; ;
+                    string[,] Res = (string[,])ResponseParms["R2_CSV"];
                     if (Res != null) {
                         for (int T = 1; T < Res.GetLength(0); T++) {
                             TemplateItem TI = new TemplateItem(Res[T, 0], bool.Parse(Res[T, 1]), bool.Parse(Res[T, 2]));
@@ -496,8 +489,7 @@ namespace MINEVAN {
                 HttpWebResponse WebResponse = (HttpWebResponse)HTTP.GetResponse();
                 Stream SResponse = WebResponse.GetResponseStream();
                 StrR = new StreamReader(SResponse);
-            } catch (Exception E) {
-                string Z = E.ToString();
+            } catch {
             }
             return StrR;
         }
@@ -1081,10 +1073,9 @@ namespace MINEVAN {
             AddSendField('S', 16, InfoType);
             AddSendField('S', 17, "0");
 
-            Hashtable XMLResult = MITETOHelper.DoHttpPOST(FENDALIO.URLPreFix
+            return MITETOHelper.DoHttpPOST(FENDALIO.URLPreFix
                 + (string)FENDALIO.Parms["SPEServer"] + "/"
                 + (string)FENDALIO.Parms["SPEPath"], SendHash);
-            return XMLResult;
         }
 
         private void SendBtn_Click(object sender, System.EventArgs e) {
@@ -1191,30 +1182,6 @@ namespace MINEVAN {
                         if (SXML.Length < 5) {
                             SXML = "Your DormeRel Email has been sent.";
                         }
-                        int CoFirst = 0,
-                            CoHGood = 0,
-                            CoGood = 0,
-                            CoFair = 0,
-                            CoPoor = 0,
-                            CoP1 = 0,
-                            CoP2 = 0,
-                            CoP3 = 0,
-                            CoP4 = 0;
-                        try {
-                            CoFirst = int.Parse((string)XMLResult["R10"]);
-                            CoHGood = int.Parse((string)XMLResult["R11"]);
-                            CoGood = int.Parse((string)XMLResult["R12"]);
-                            CoFair = int.Parse((string)XMLResult["R13"]);
-                            CoPoor = int.Parse((string)XMLResult["R14"]);
-                            CoP1 = int.Parse((string)XMLResult["R15"]);
-                            CoP2 = int.Parse((string)XMLResult["R16"]);
-                            CoP3 = int.Parse((string)XMLResult["R17"]);
-                            CoP4 = int.Parse((string)XMLResult["R20"]);
-                        } catch {
-                        }
-                        ArrayList SPList1 = new ArrayList();
-                        ArrayList SPList2 = new ArrayList();
-                        ArrayList SPList3 = new ArrayList();
                         string SPages = XMLResult["R3"] == null ? null : (string)XMLResult["R3"];
                         Form SRes;
                         if (FENDALIO.Pro) {
