@@ -353,7 +353,7 @@ namespace MINEVAN {
                     fm.PercentDone = 70;
                 }
             } while (Retry);
-            return Resp == null ? (object)Error : (object)Resp;
+            return Resp == null ? (object)Error : Resp;
         }
 
         private Hashtable DoGSLIST() {
@@ -1365,7 +1365,7 @@ namespace MINEVAN {
                 + "/SpeBasicV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" +
                                                        (string)FENDALIO.Parms["UserID"] +
                                                        "&Code=" + MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) +
-                                                       "&Temp=" + (TemplateItem)EmailTemplate.SelectedItem +
+                                                       "&Temp=" + EmailTemplate.SelectedItem +
                                                        "&Action=Edit&Source=Act2005&Ver=" + FENDALIO.PIVersion);
             ClearHiTemplateName = true;
             Close();
