@@ -290,8 +290,8 @@ namespace MINEVAN {
             for (int x = 0; x < FieldDes.Length; x++) {
                 DBFields[x + 1, 0] = FieldDes[x].DisplayName;
             }
-            TimeSpan TickCount = DateTime.Now.Subtract(FENDALIO.LoadTime);
-            if (TickCount < FENDALIO.TopTimeOut) {
+            TimeSpan SinceLoad = DateTime.Now.Subtract(FENDALIO.LoadTime);
+            if (SinceLoad < FENDALIO.TopTimeOut) {
                 this.TopMost = true;
             }
         }
@@ -434,22 +434,22 @@ namespace MINEVAN {
             if (StartIndex + Count > Targets.Count) {
                 Count = Targets.Count - StartIndex;
             }
-            int Z = Fields.GetLength(1);
-            string[,] CSV = new string[Count + 1, Z];
-            for (int x = 0; x < Z; x++) {
+            int FieldCount = Fields.GetLength(1);
+            string[,] CSV = new string[Count + 1, FieldCount];
+            for (int x = 0; x < FieldCount; x++) {
                 CSV[0, x] = Fields[0, x];
             }
-            ContactFieldDescriptor[] IndexDes = new ContactFieldDescriptor[Z];
+            ContactFieldDescriptor[] IndexDes = new ContactFieldDescriptor[FieldCount];
             Count += StartIndex;
             for (int y = 1; StartIndex < Targets.Count && StartIndex < Count; StartIndex++, y++) {
-                RecipientInfo CSVName = (RecipientInfo)Targets[StartIndex];
-                CSV[y, 0] = CSVName.RecGUID.ToString();
-                CSV[y, 1] = CSVName.Email;
-                if (Z > 2) {
+                RecipientInfo Recipient = (RecipientInfo)Targets[StartIndex];
+                CSV[y, 0] = Recipient.RecGUID.ToString();
+                CSV[y, 1] = Recipient.Email;
+                if (FieldCount > 2) {
                     Guid[] IDList = new Guid[1];
-                    IDList[0] = CSVName.RecGUID;
+                    IDList[0] = Recipient.RecGUID;
                     ContactList CList = ACTAPP.ActFramework.Contacts.GetContactsByID(null, IDList);
-                    for (int x = 2; x < Z; x++) {
+                    for (int x = 2; x < FieldCount; x++) {
                         if (IndexDes[x] == null) {
                             string FieldDN = Fields[0, x].Replace(" ", "").ToUpper();
                             if (IndexDes[x] == null) {
@@ -1157,8 +1157,8 @@ namespace MINEVAN {
                             SC2.SendWhen = SWhen;
                             SC2.Account = (string)FENDALIO.Parms["Account"];
                             SC2.UserID = (string)FENDALIO.Parms["UserID"];
-                            foreach (RecipientInfo CSVMail in RecipientList) {
-                                SC2.AddConfEmail(CSVMail.Email + ", " + CSVMail.FirstName);
+                            foreach (RecipientInfo Recipient in RecipientList) {
+                                SC2.AddConfEmail(Recipient.Email + ", " + Recipient.FirstName);
                             }
                             DialogResult Res = SC2.ShowDialog(this);
                             if (Res != DialogResult.OK) {
@@ -1393,13 +1393,13 @@ namespace MINEVAN {
         }
 
         private bool GetAccountInfoFromUser(IWin32Window Parent) {
-            bool NewDis = false;
+            bool HIEDisabled = false;
             if (FENDALIO.Parms["HIEDisable"] != null
                 && ((string)FENDALIO.Parms["HIEDisable"]).StartsWith("t")) {
-                NewDis = true;
+                HIEDisabled = true;
             }
             AccountInfo AccInf = new AccountInfo((string)FENDALIO.Parms["Account"], (string)FENDALIO.Parms["UserID"],
-                (string)FENDALIO.Parms["Extra"], NewDis);
+                (string)FENDALIO.Parms["Extra"], HIEDisabled);
             DialogResult Result = AccInf.ShowDialog(Parent);
             if (Result == DialogResult.OK) {
                 FENDALIO.Parms["Account"] = AccInf.Account;
