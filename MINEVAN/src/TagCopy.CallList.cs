@@ -19,8 +19,8 @@ namespace MINEVAN
 			if (Frm != null)
 			{
 				// Mono raises Resize, not Move, when a window is minimized.
-				Frm.Move += new EventHandler(wf_Move);
-				Frm.Resize += new EventHandler(wf_Move);
+				Frm.Move += new EventHandler(SearchWindow_Move);
+				Frm.Resize += new EventHandler(SearchWindow_Move);
 			}
 			LeftSave = Left;
 			WindowState = FormWindowState.Minimized;

@@ -487,7 +487,7 @@ namespace MINEVAN
 		/// <summary>
 		/// Follow the minimized state of the form held in id.
 		/// </summary>
-		private void wf_Move( object sender, EventArgs e )
+		private void SearchWindow_Move( object sender, EventArgs e )
 		{
 			Form Frm = id as Form;
 			if( Frm != null )
