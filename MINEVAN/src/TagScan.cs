@@ -47,7 +47,6 @@ namespace MINEVAN
                 {
                     // Only records edited within the last 60 days are read.
                     DateTime cutDate = DateTime.Now.AddDays(-60);
-                    int Count1 = 0;
                     for (int ContactCount = 0; ContactCount < Contacts.Count && !TagMsg.IsStop; ContactCount++)
                     {
                         // This lets a click on the progress window's Stop button be handled.
@@ -86,7 +85,6 @@ namespace MINEVAN
                                 }
                                 catch
                                 {
-                                    Count1++;
                                 }
                             }
                         }
