@@ -52,17 +52,17 @@ namespace Zallavio.RapidSpell
             txc.Changed -= OnTextChanged;
 
             // General events
-            ((Control)txc).KeyDown -= OnKeyDown;
+            txc.KeyDown -= OnKeyDown;
 
-            ((Control)txc).KeyUp -= OnKeyUp;
+            txc.KeyUp -= OnKeyUp;
 
-            ((Control)txc).MouseDown -= OnMousePressed;
+            txc.MouseDown -= OnMousePressed;
 
-            ((Control)txc).MouseUp -= OnMouseReleased;
+            txc.MouseUp -= OnMouseReleased;
 
-            ((Control)txc).GotFocus -= OnEnter;
+            txc.GotFocus -= OnEnter;
 
-            ((Component)txc).Disposed -= OnTBDisposed;
+            txc.Disposed -= OnTBDisposed;
 
             if (s == txc && Disposed != null)
                 Disposed(this, e);
@@ -80,29 +80,29 @@ namespace Zallavio.RapidSpell
             txc.Changed += OnTextChanged;
 
             // General events
-            ((Control)txc).KeyDown += OnKeyDown;
+            txc.KeyDown += OnKeyDown;
 
-            ((Control)txc).KeyUp += OnKeyUp;
+            txc.KeyUp += OnKeyUp;
 
-            ((Control)txc).MouseDown += OnMousePressed;
+            txc.MouseDown += OnMousePressed;
 
-            ((Control)txc).MouseUp += OnMouseReleased;
+            txc.MouseUp += OnMouseReleased;
 
-            ((Control)txc).GotFocus += OnEnter;
+            txc.GotFocus += OnEnter;
 
-            ((Component)txc).Disposed += OnTBDisposed;
+            txc.Disposed += OnTBDisposed;
 
             // The copy is taken only once, from the first control that has a context menu. Setting
             // another control later keeps that first copy. If the control has no menu at that
             // point, DefaultContextMenu stays null.
-            if (defaultContextMenu == null && ((Control)txc).ContextMenu != null)
+            if (defaultContextMenu == null && txc.ContextMenu != null)
             {
                 defaultContextMenu = new ContextMenu();
 
                 // Each item is cloned with CloneMenu, so later edits to the control's own menu do
                 // not show up in this copy.
-                for (int i = 0; i < ((Menu)((Control)txc).ContextMenu).MenuItems.Count; i++)
-                    ((Menu)defaultContextMenu).MenuItems.Add(((Menu)((Control)txc).ContextMenu).MenuItems[i].CloneMenu());
+                for (int i = 0; i < txc.ContextMenu.MenuItems.Count; i++)
+                    defaultContextMenu.MenuItems.Add(txc.ContextMenu.MenuItems[i].CloneMenu());
             }
         }
 
@@ -166,13 +166,13 @@ namespace Zallavio.RapidSpell
             txc.Changed -= OnTextChanged;
 
             // General events
-            ((Control)txc).KeyDown -= OnKeyDown;
+            txc.KeyDown -= OnKeyDown;
 
-            ((Control)txc).KeyUp -= OnKeyUp;
+            txc.KeyUp -= OnKeyUp;
 
-            ((Control)txc).MouseDown -= OnMousePressed;
+            txc.MouseDown -= OnMousePressed;
 
-            ((Control)txc).MouseUp -= OnMouseReleased;
+            txc.MouseUp -= OnMouseReleased;
 
         }
 
@@ -307,7 +307,7 @@ namespace Zallavio.RapidSpell
         {
             // Reading Handle makes Windows Forms create the control's window if it does not exist
             // yet.
-            return TXAPI.InputPosFromPoint(((Control)txc).Handle, pos.X , pos.Y);
+            return TXAPI.InputPosFromPoint(txc.Handle, pos.X , pos.Y);
         }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -335,11 +335,11 @@ namespace Zallavio.RapidSpell
                 // The getter removes every "\n", so a "\r\n" line break counts as one character.
                 // For example, "ab\r\ncd" reads as "ab\rcd", which is 5 characters instead of 6.
                 // The setter passes the value to the control unchanged.
-                return ((Control)txc).Text.Replace("\n",string.Empty);
+                return txc.Text.Replace("\n",string.Empty);
             }
             set
             {
-                ((Control)txc).Text = value;
+                txc.Text = value;
             }
         }
 
@@ -353,11 +353,11 @@ namespace Zallavio.RapidSpell
         public ContextMenu ContextMenu { 
             get
             {
-                return ((Control)txc).ContextMenu;
+                return txc.ContextMenu;
             }
             set
             {
-                ((Control)txc).ContextMenu = value;
+                txc.ContextMenu = value;
             }
         }
 
@@ -366,7 +366,7 @@ namespace Zallavio.RapidSpell
         public IntPtr Handle {
             get
             {
-                return ((Control)txc).Handle;
+                return txc.Handle;
             }
         }
         
@@ -374,11 +374,11 @@ namespace Zallavio.RapidSpell
         public Size ClientSize { 
             get
             {
-                return ((Control)txc).ClientSize;
+                return txc.ClientSize;
             }
             set
             {
-                ((Control)txc).ClientSize = value;
+                txc.ClientSize = value;
             }
         }
 
@@ -387,11 +387,11 @@ namespace Zallavio.RapidSpell
         public Font Font {
             get
             {
-                return ((Control)txc).Font;
+                return txc.Font;
             }
             set
             {
-                ((Control)txc).Font = value;
+                txc.Font = value;
             }
         }
 
@@ -406,11 +406,11 @@ namespace Zallavio.RapidSpell
         public int Width { 
             get
             {
-                return ((Control)txc).Width;
+                return txc.Width;
             }
             set
             {
-                ((Control)txc).Width = value;
+                txc.Width = value;
             }
         }
 
@@ -419,17 +419,17 @@ namespace Zallavio.RapidSpell
         public int Height { 
             get
             {
-                return ((Control)txc).Height;
+                return txc.Height;
             }
             set
             {
-                ((Control)txc).Height = value;
+                txc.Height = value;
             }
         }
 
         public void SuspendLayout() 
         {
-            ((Control)txc).SuspendLayout();
+            txc.SuspendLayout();
         }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -437,7 +437,7 @@ namespace Zallavio.RapidSpell
             // This reports whether the wrapped control is disposed, not the adapter.
             get
             {
-                return ((Control)txc).IsDisposed;
+                return txc.IsDisposed;
             }
         }
 
