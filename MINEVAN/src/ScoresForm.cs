@@ -479,16 +479,16 @@ namespace MINEVAN
 
 		public static void ZapContact(IWin32Window owner, Act.UI.ActApplication APP) {
 			// Make sure it is ok
-			Act.Framework.Contacts.Contact IDdata = APP.ApplicationState.CurrentContact;
+			Act.Framework.Contacts.Contact contact = APP.ApplicationState.CurrentContact;
 			Act.Framework.Contacts.ContactFieldDescriptor fieldDescriptor = 
 				APP.ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
-			string cname = (string)fieldDescriptor.GetValue(IDdata);
+			string cname = (string)fieldDescriptor.GetValue(contact);
 			if (cname==null) cname = "Unknown";
 			if (MessageBox.Show(owner, "Are you sure you want to ZAP all score data for the current contact (" + cname + ").", WindowTitle, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel) return;
 
 			bool UnZap = false;
 			int ErrCount = 0;
-			Act.Framework.Histories.HistoryList h = APP.ActFramework.Histories.GetHistories(null, IDdata);
+			Act.Framework.Histories.HistoryList h = APP.ActFramework.Histories.GetHistories(null, contact);
 			if (h != null) {
 				for (int i=0; i < h.Count; i++) {
 					// Keeps the UI responsive while a long history list is updated one record at a
@@ -558,7 +558,7 @@ namespace MINEVAN
 
 		private void OnlineReportsBtn_Click(object sender, System.EventArgs e) {
 			// The Extra value goes through EncryptPassword before it is added to the URL query.
-			FENDALIO.OpenPage(FENDALIO.URLPreFix + (string)FENDALIO.Parms["SPEServer"] + "/SpeBasicV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" + (string)FENDALIO.Parms["UserID"] + "&Code=" + MITETO.MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) + "&Action=Reports&Source=Act2005&Ver=" + ((string)FENDALIO.PIVersion));
+			FENDALIO.OpenPage(FENDALIO.URLPreFix + (string)FENDALIO.Parms["SPEServer"] + "/SpeBasicV7.aspx?Acc=" + (string)FENDALIO.Parms["Account"] + "&Uid=" + (string)FENDALIO.Parms["UserID"] + "&Code=" + MITETO.MITETOHelper.EncryptPassword((string)FENDALIO.Parms["Extra"]) + "&Action=Reports&Source=Act2005&Ver=" + FENDALIO.PIVersion);
 			base.Close();
 		}
 
