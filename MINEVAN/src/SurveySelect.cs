@@ -159,7 +159,7 @@ namespace MINEVAN
             SurveySaveDlg.FilterIndex = 2;
           }
           if (SurveySaveDlg.ShowDialog(this) == DialogResult.OK) {
-            System.IO.StreamWriter Sw = new System.IO.StreamWriter((System.IO.Stream) SurveySaveDlg.OpenFile());
+            System.IO.StreamWriter Sw = new System.IO.StreamWriter(SurveySaveDlg.OpenFile());
             for (int R=0; R<Rslt.GetLength(0); R++) { 
               for (int C=0; C<Rslt.GetLength(1); C++) { 
                 if (C != 0) Sw.Write(',');
