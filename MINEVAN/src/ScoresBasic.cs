@@ -184,13 +184,13 @@ namespace MINEVAN
             this.Name = "ScoresBasic";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "DormeRel Scores";
-            this.Closed += new System.EventHandler(this.ScoresForm_Closed);
+            this.Closed += new System.EventHandler(this.ScoresBasic_Closed);
             this.ResumeLayout(false);
 
             }
 
 		#endregion
-        private void ScoresForm_Closed(object sender, System.EventArgs e)
+        private void ScoresBasic_Closed(object sender, System.EventArgs e)
             {
             FENDALIO.TheSPEForm = null;
             }
